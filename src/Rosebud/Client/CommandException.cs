@@ -9,14 +9,14 @@ namespace Zentevo.Rosebud.Client
 	/// </summary>
 	public class CommandException : Exception
 	{
-		private object _errorControl;
+		private Control _errorControl;
 		
 		public CommandException(string message) : base(message)
 		{
 			
 		}
 
-		public object ErrorControl
+		public Control ErrorControl
 		{
 			get { return _errorControl; }
 			set { _errorControl = value; }
