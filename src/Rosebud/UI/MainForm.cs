@@ -136,7 +136,8 @@ namespace Zentevo.Rosebud.UI
 		private void ExitAppliction()
 		{
 			_forceExitAppliction = true;
-			Close();
+			// Posted, so that a close during OnLoad runs once loading is done.
+			BeginInvoke(new MethodInvoker(Close));
 		}
 
 		private void SetProfile(string profile)
