@@ -27,6 +27,7 @@ namespace Zentevo.Rosebud.Tests
 
 		public TestEnvironment()
 		{
+			// Clears keys that an interrupted run left behind.
 			Dispose();
 			Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "rosebud-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Folder);
