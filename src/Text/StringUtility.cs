@@ -10,7 +10,7 @@ namespace Zentevo.Text
 		/// </summary>
 		public static bool IsNullOrEmpty(string text)
 		{
-			return text == null || text.Length == 0;
+			return string.IsNullOrEmpty(text);
 		}
 	}
 }
