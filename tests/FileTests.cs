@@ -114,6 +114,23 @@ namespace Zentevo.Rosebud.Tests
 		}
 
 		[Fact]
+		public void PlaceNameWithAnUmlautReadsBackUnchanged()
+		{
+			string overlay = Path.Combine(_folder, "umlaut.ov2");
+			Place place = new Place();
+			place.Name = "Hütte";
+			place.Latitude = 4731250;
+			place.Longitude = 950416;
+			List<string> lines = new List<string>();
+
+			new PoiFile(overlay).WriteSinglePlace(place);
+			new PoiFile(overlay).Dump(lines.Add);
+
+			Assert.Equal("Hütte", new PoiFile(overlay).GetFirstPlace().Name);
+			Assert.Equal(new[] { "SIMPLE; 4731250; 950416; Hütte" }, lines);
+		}
+
+		[Fact]
 		public void TsvFileWritesTheHeaderOnceAndReadsTheRowsBack()
 		{
 			string log = Path.Combine(_folder, "log.tsv");

@@ -342,9 +342,7 @@ namespace Zentevo.Navigation.TomTom
 			writer.Write(poi.Name.Length + 1 + 1 + 4 + 4 + 4);
 			writer.Write(poi.Longitude);
 			writer.Write(poi.Latitude);
-			// BinaryWriter encodes chars as UTF-8 here, so a non-ASCII name writes more bytes than
-			// Name.Length and the stored size comes out too small.
-			writer.Write(poi.Name.ToCharArray());
+			writer.Write(Encoding.GetEncoding("iso-8859-1").GetBytes(poi.Name));
 			writer.Write((byte)0);
 		}
 
