@@ -32,13 +32,12 @@ namespace Zentevo.WindowsCE
 		}
 
 		/// <summary>
-		/// Opens a document with its associated program.
+		/// Opens a document with the desktop's opener: starts xdg-open with the file as its one
+		/// argument, without shell execute.
 		/// </summary>
 		public static void OpenFileItem(string file)
 		{
-			ProcessStartInfo info = new ProcessStartInfo(file);
-			info.UseShellExecute = true;
-			System.Diagnostics.Process.Start(info);
+			OpenApplication("xdg-open", "\"" + file + "\"");
 		}
 	}
 
