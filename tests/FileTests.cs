@@ -150,6 +150,13 @@ namespace Zentevo.Rosebud.Tests
 				Assert.False(missing.Exist);
 				Assert.Null(missing.Read());
 			}
+
+			// Writers dropped without Dispose are flushed by the finalizer, and the process lives on.
+			Action<int> drop = i => new TsvFile(Path.Combine(_folder, i + ".tsv"), "A\tB").Add("5\t6");
+			for (int i = 0; i < 10; i++) drop(i);
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			for (int i = 0; i < 10; i++) Assert.Equal(new[] { "A\tB", "5\t6" }, File.ReadAllLines(Path.Combine(_folder, i + ".tsv")));
 		}
 	}
 }

@@ -29,6 +29,9 @@ namespace Zentevo.IO
 				writeHeader = true;
 
 			_writer = new StreamWriter(_fileName, true, Encoding.Default);
+			// The finalizer below flushes and closes the stream, so the stream's own finalizer must
+			// not close it first.
+			GC.SuppressFinalize(_writer.BaseStream);
 
 			if (writeHeader)
 				_writer.WriteLine(header);
@@ -60,7 +63,7 @@ namespace Zentevo.IO
 		}
 
 		/// <summary>
-		/// Also flushes on finalisation; the writer may already be finalised by then.
+		/// Also flushes on finalisation, so lines of a writer dropped without Dispose are kept.
 		/// </summary>
 		~TsvFile()
 		{
