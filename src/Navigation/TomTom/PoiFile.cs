@@ -60,38 +60,43 @@ namespace Zentevo.Navigation.TomTom
 			writer.WriteLine("# Intermediate poi file created by " 
 				+ typeof(PoiFile) + " - www.poi-tools.example");
 
-			// Each record starts with a type byte; unknown types throw, because their length
-			// cannot be known and the stream would lose alignment.
-			while (reader.BaseStream.Position < reader.BaseStream.Length)
+			try
 			{
-				PoiRecordType type = (PoiRecordType)reader.ReadByte();
-				switch (type)
+				// Each record starts with a type byte; unknown types throw, because their length
+				// cannot be known and the stream would lose alignment.
+				while (reader.BaseStream.Position < reader.BaseStream.Length)
 				{
-					case PoiRecordType.Deleted:
-						ReadDeletedRecordType(reader);
-						break;
-					case PoiRecordType.Skipper:						
-						ReadSkipperRecordType(reader);
-						break;
-					case PoiRecordType.Simple:
-						poi = ReadSimpleRecordType(reader);
-						// Output uses the name, latitude, longitude column order that
-						// IntermediatePoiFile reads back.
-						writer.WriteLine(poi.Name + "\t" + poi.Latitude + "\t" + poi.Longitude);
-						break;
-					case PoiRecordType.Extended:
-						poi = ReadExtendedRecordType(reader);
-						writer.WriteLine(poi.Name + "\t" + poi.Latitude + "\t" + poi.Longitude);						
-						break;
-					default:
-						throw new Exception(string.Format("Unknown record type {0}", type));
+					PoiRecordType type = (PoiRecordType)reader.ReadByte();
+					switch (type)
+					{
+						case PoiRecordType.Deleted:
+							ReadDeletedRecordType(reader);
+							break;
+						case PoiRecordType.Skipper:						
+							ReadSkipperRecordType(reader);
+							break;
+						case PoiRecordType.Simple:
+							poi = ReadSimpleRecordType(reader);
+							// Output uses the name, latitude, longitude column order that
+							// IntermediatePoiFile reads back.
+							writer.WriteLine(poi.Name + "\t" + poi.Latitude + "\t" + poi.Longitude);
+							break;
+						case PoiRecordType.Extended:
+							poi = ReadExtendedRecordType(reader);
+							writer.WriteLine(poi.Name + "\t" + poi.Latitude + "\t" + poi.Longitude);						
+							break;
+						default:
+							throw new Exception(string.Format("Unknown record type {0}", type));
+					}
 				}
 			}
-
-			writer.Flush();
-			writer.Close();
-			reader.Close();
-			fileStream.Close();
+			finally
+			{
+				writer.Flush();
+				writer.Close();
+				reader.Close();
+				fileStream.Close();
+			}
 		}
 
 		/// <summary>
@@ -102,21 +107,30 @@ namespace Zentevo.Navigation.TomTom
 		public static void FromIntermediateFile(string intFileName, string dstFileName)
 		{
 			IntermediatePoiFile intermediatePoiFile = new IntermediatePoiFile(intFileName);
-			// CreateNew throws if the destination already exists, so an existing overlay is never
-			// overwritten.
-			FileStream fileStream = new FileStream(dstFileName, FileMode.CreateNew, FileAccess.Write, FileShare.Read);
-			BinaryWriter writer = new BinaryWriter(fileStream);
+			FileStream fileStream = null;
 
-			while (intermediatePoiFile.ReadPlace())
+			try
 			{
-				// Every place is written as a Simple record, so extended details from a dump
-				// become plain names.
-				WriteSimpleRecordType(writer, intermediatePoiFile.Place);
-			}
+				// CreateNew throws if the destination already exists, so an existing overlay is
+				// never overwritten.
+				fileStream = new FileStream(dstFileName, FileMode.CreateNew, FileAccess.Write, FileShare.Read);
+				BinaryWriter writer = new BinaryWriter(fileStream);
 
-			writer.Close();
-			fileStream.Close();
-			intermediatePoiFile.Close();
+				while (intermediatePoiFile.ReadPlace())
+				{
+					// Every place is written as a Simple record, so extended details from a dump
+					// become plain names.
+					WriteSimpleRecordType(writer, intermediatePoiFile.Place);
+				}
+
+				writer.Close();
+			}
+			finally
+			{
+				if (fileStream != null)
+					fileStream.Close();
+				intermediatePoiFile.Close();
+			}
 		}
 
 		/// <summary>
@@ -129,20 +143,25 @@ namespace Zentevo.Navigation.TomTom
 			BinaryReader reader = new BinaryReader(fileStream);
 			Place poi;
 
-			// Only the very first record is examined; a file starting with any other type gives an
-			// empty place.
-			PoiRecordType type = (PoiRecordType)reader.ReadByte();
-			if (type == PoiRecordType.Simple)
+			try
 			{
-				poi = ReadSimpleRecordType(reader);
+				// Only the very first record is examined; a file starting with any other type gives
+				// an empty place.
+				PoiRecordType type = (PoiRecordType)reader.ReadByte();
+				if (type == PoiRecordType.Simple)
+				{
+					poi = ReadSimpleRecordType(reader);
+				}
+				else
+				{
+					poi = new Place();
+				}
 			}
-			else
+			finally
 			{
-				poi = new Place();
+				reader.Close();
+				fileStream.Close();
 			}
-
-			reader.Close();
-			fileStream.Close();
 
 			return poi;
 		}
@@ -158,37 +177,42 @@ namespace Zentevo.Navigation.TomTom
 			Place poi;
 			poi = new Place();
 
-			while (reader.BaseStream.Position < reader.BaseStream.Length)
+			try
 			{
-				PoiRecordType type = (PoiRecordType)reader.ReadByte();				
-				switch (type)
+				while (reader.BaseStream.Position < reader.BaseStream.Length)
 				{
-					case PoiRecordType.Deleted:
-						ReadDeletedRecordType(reader);
-						break;
-					case PoiRecordType.Skipper:
-						ReadSkipperRecordType(reader);
-						break;
-					case PoiRecordType.Simple:
-						poi = ReadSimpleRecordType(reader);
-						break;
-					case PoiRecordType.Extended:
-						ReadExtendedRecordType(reader);
-						break;
-					default:
-						throw new Exception(string.Format("Unknown record type {0}", type));
-				}
+					PoiRecordType type = (PoiRecordType)reader.ReadByte();				
+					switch (type)
+					{
+						case PoiRecordType.Deleted:
+							ReadDeletedRecordType(reader);
+							break;
+						case PoiRecordType.Skipper:
+							ReadSkipperRecordType(reader);
+							break;
+						case PoiRecordType.Simple:
+							poi = ReadSimpleRecordType(reader);
+							break;
+						case PoiRecordType.Extended:
+							ReadExtendedRecordType(reader);
+							break;
+						default:
+							throw new Exception(string.Format("Unknown record type {0}", type));
+					}
 
-				// Stops at the first Simple record that yields a non-empty place; with none, the
-				// result stays empty.
-				if (!poi.IsEmpty)
-				{
-					break;
+					// Stops at the first Simple record that yields a non-empty place; with none, the
+					// result stays empty.
+					if (!poi.IsEmpty)
+					{
+						break;
+					}
 				}
 			}
-
-			reader.Close();
-			fileStream.Close();
+			finally
+			{
+				reader.Close();
+				fileStream.Close();
+			}
 
 			return poi;
 		}
@@ -217,45 +241,50 @@ namespace Zentevo.Navigation.TomTom
 			string line;
 			Place poi;
 
-			while (reader.BaseStream.Position < reader.BaseStream.Length)
+			try
 			{
-				PoiRecordType type = (PoiRecordType)reader.ReadByte();
-				switch (type)
+				while (reader.BaseStream.Position < reader.BaseStream.Length)
 				{
-					case PoiRecordType.Deleted:
-						ReadDeletedRecordType(reader);
-						dumpMethod("DELETED");
-						break;
-					case PoiRecordType.Skipper:						
-						Place[] skipper = ReadSkipperRecordType(reader);
-						line = string.Format("SKIPPER; {0}; {1}; {2}; {3}",
-							skipper[0].Latitude,
-							skipper[0].Longitude,
-							skipper[1].Latitude,
-							skipper[1].Longitude);
-						dumpMethod(line);
-						break;
-					case PoiRecordType.Simple:
-						poi = ReadSimpleRecordType(reader);
-						dumpMethod(string.Format("SIMPLE; {0}; {1}; {2}",
-							poi.Latitude,
-							poi.Longitude,
-							poi.Name));
-						break;
-					case PoiRecordType.Extended:
-						poi = ReadExtendedRecordType(reader);
-						dumpMethod(string.Format("EXTENDED; {0}; {1}; {2}",
-							poi.Latitude,
-							poi.Longitude,
-							poi.Name));
-						break;
-					default:
-						throw new Exception(string.Format("Unknown record type {0}", type));
+					PoiRecordType type = (PoiRecordType)reader.ReadByte();
+					switch (type)
+					{
+						case PoiRecordType.Deleted:
+							ReadDeletedRecordType(reader);
+							dumpMethod("DELETED");
+							break;
+						case PoiRecordType.Skipper:						
+							Place[] skipper = ReadSkipperRecordType(reader);
+							line = string.Format("SKIPPER; {0}; {1}; {2}; {3}",
+								skipper[0].Latitude,
+								skipper[0].Longitude,
+								skipper[1].Latitude,
+								skipper[1].Longitude);
+							dumpMethod(line);
+							break;
+						case PoiRecordType.Simple:
+							poi = ReadSimpleRecordType(reader);
+							dumpMethod(string.Format("SIMPLE; {0}; {1}; {2}",
+								poi.Latitude,
+								poi.Longitude,
+								poi.Name));
+							break;
+						case PoiRecordType.Extended:
+							poi = ReadExtendedRecordType(reader);
+							dumpMethod(string.Format("EXTENDED; {0}; {1}; {2}",
+								poi.Latitude,
+								poi.Longitude,
+								poi.Name));
+							break;
+						default:
+							throw new Exception(string.Format("Unknown record type {0}", type));
+					}
 				}
 			}
-
-			reader.Close();
-			fileStream.Close();
+			finally
+			{
+				reader.Close();
+				fileStream.Close();
+			}
 		}
 
 		private static void ReadDeletedRecordType(BinaryReader reader)
@@ -336,13 +365,14 @@ namespace Zentevo.Navigation.TomTom
 
 		private static void WriteSimpleRecordType(BinaryWriter writer, Place poi)
 		{
+			byte[] name = Encoding.GetEncoding("iso-8859-1").GetBytes(poi.Name);
 			writer.Write((byte)PoiRecordType.Simple);
-			// Size counts name, terminator, type byte, size field and two coordinates; a name of 3
-			// gives 17.
-			writer.Write(poi.Name.Length + 1 + 1 + 4 + 4 + 4);
+			// Size counts the name's bytes, terminator, type byte, size field and two coordinates; a
+			// name of 3 gives 17.
+			writer.Write(name.Length + 1 + 1 + 4 + 4 + 4);
 			writer.Write(poi.Longitude);
 			writer.Write(poi.Latitude);
-			writer.Write(Encoding.GetEncoding("iso-8859-1").GetBytes(poi.Name));
+			writer.Write(name);
 			writer.Write((byte)0);
 		}
 
