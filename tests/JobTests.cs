@@ -117,6 +117,8 @@ namespace Zentevo.Rosebud.Tests
 		[InlineData("B2CMenuItem_Click", "0481250", "0160750", "48, 20833°", "016, 12500°")]
 		[InlineData("C2AMenuItem_Click", "04820833", "01612500", "48° 12' 30\"", "016° 07' 30\"")]
 		[InlineData("C2BMenuItem_Click", "04820833", "01612500", "48° 12, 50'", "016° 07, 50'")]
+		[InlineData("C2AMenuItem_Click", "04899999", "01600001", "48° 59' 59\"", "016° 00' 00\"")]
+		[InlineData("C2BMenuItem_Click", "04899999", "01600001", "48° 59, 99'", "016° 00, 00'")]
 		public void GpsCalculatorConvertsTypedCoordinatesInEachMode(string mode, string latitude, string longitude,
 			string latitudeResult, string longitudeResult)
 		{

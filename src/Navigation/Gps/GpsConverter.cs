@@ -29,9 +29,9 @@ namespace Zentevo.Navigation.Gps
         return result;
 
       result.LatitudeDegrees = decimalDegrees.LatitudeDegrees;
-      // Parses the 5 digits as a fraction and turns it into minutes, e.g. 0.12345 × 60 = 7.407,
-      // shown as "07.41".
-      var number = ToDouble("0" + Pt + decimalDegrees.LatitudeDecimalMinutes) * 60.0;
+      // Parses the 5 digits as a fraction and turns it into minutes, rounded to hundredths, e.g.
+      // 0.12345 × 60 = 7.407, shown as "07.41"; at most 59.99, so minutes never reach 60.
+      var number = Math.Min(Math.Round(ToDouble("0" + Pt + decimalDegrees.LatitudeDecimalMinutes) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
       var text = number.ToString("00.00");
       result.LatitudeMinutes = text.Substring(0, 2);
       // Skips the separator at index 2, which only works while minutes stay below 100, and they do
@@ -39,7 +39,7 @@ namespace Zentevo.Navigation.Gps
       result.LatitudeHMinutes = text.Substring(3, 2);
 
       result.LongitudeDegrees = decimalDegrees.LongitudeDegrees;
-      number = ToDouble("0" + Pt + decimalDegrees.LongitudeDecimalMinutes) * 60.0;
+      number = Math.Min(Math.Round(ToDouble("0" + Pt + decimalDegrees.LongitudeDecimalMinutes) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
       text = number.ToString("00.00");
       result.LongitudeMinutes = text.Substring(0, 2);
       result.LongitudeHMinutes = text.Substring(3, 2);
@@ -55,16 +55,16 @@ namespace Zentevo.Navigation.Gps
         return result;
 
       result.LatitudeDegrees = decimalDegrees.LatitudeDegrees;
-      var number = ToDouble("0" + Pt + decimalDegrees.LatitudeDecimalMinutes) * 60.0;
+      // Minutes rounded to whole seconds, at most 59' 59", e.g. 0.12345 × 60 = 7.407' gives 7' and
+      // round(24.42) = 24".
+      var number = Math.Min(Math.Round(ToDouble("0" + Pt + decimalDegrees.LatitudeDecimalMinutes) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
       result.LatitudeMinutes = Convert.ToInt32(Math.Floor(number)).ToString("d2");
-      // Seconds are rounded up, and a whole minute gives 0, e.g. 7.407' gives 7' and ceil(24.42) =
-      // 25".
-      result.LatitudeSeconds = Convert.ToInt32(Math.Ceiling((number - Math.Floor(number)) * 60.0)).ToString("d2");
+      result.LatitudeSeconds = Convert.ToInt32((number - Math.Floor(number)) * 60.0).ToString("d2");
 
       result.LongitudeDegrees = decimalDegrees.LongitudeDegrees;
-      number = ToDouble("0" + Pt + decimalDegrees.LongitudeDecimalMinutes) * 60.0;
+      number = Math.Min(Math.Round(ToDouble("0" + Pt + decimalDegrees.LongitudeDecimalMinutes) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
       result.LongitudeMinutes = Convert.ToInt32(Math.Floor(number)).ToString("d2");
-      result.LongitudeSeconds = Convert.ToInt32(Math.Ceiling((number - Math.Floor(number)) * 60.0)).ToString("d2");
+      result.LongitudeSeconds = Convert.ToInt32((number - Math.Floor(number)) * 60.0).ToString("d2");
 
       return result;
     }
