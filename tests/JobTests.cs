@@ -242,6 +242,7 @@ namespace Zentevo.Rosebud.Tests
 			File.WriteAllText(_env.Path("Auto.rb"),
 				"<rosebud name=\"Auto\"><command name=\"Hupe\" cmd=\"{pwd}HORN\" /></rosebud>");
 			_env.Set("Init.Common", "AllProfiles", new[] { "Default", "Auto" });
+			_env.Set("Init.Common", "CurrentProfile", "Default");
 			_env.Set("Profile.Auto", "ConfigurationFile", "Auto.rb");
 			_env.Set("Profile.Auto", "DeviceNumber", "0815");
 			_env.Set("Profile.Auto", "PasswordNeeded", 0);

@@ -54,7 +54,7 @@ namespace Zentevo.Rosebud.Client
 		{
 			_password = string.Empty;
 			// Machine settings load first and user settings second, so user values override them;
-			// the profile comes only from the argument or the user key.
+			// a profile passed in is kept, else the registry's current profile is taken.
 			Init(RegistryMode.LocalMachine, profile);
 			Init(RegistryMode.CurrentUser, profile);
 			_inputParameterValuesMethod = inputParameterValuesMethod;
@@ -381,9 +381,9 @@ namespace Zentevo.Rosebud.Client
 			registry.Section = "Init.Common";
 			registry.Transfer("CfgPath", ref _configurationDirectory, GetRosebudPersonalFolder());
 			registry.Transfer("Indent", ref _indent, true);
-			// A profile passed in survives the machine pass but is replaced by the user-stored
-			// current profile on the second pass.
-			if (registry.Mode == RegistryMode.CurrentUser || profile == null) registry.Transfer("CurrentProfile", ref _currentProfile, "Default");
+			// A profile passed in is kept on both passes; only without one is the stored current
+			// profile read.
+			if (profile == null) registry.Transfer("CurrentProfile", ref _currentProfile, "Default");
 			registry.Transfer("AllProfiles", ref _allProfiles, new string[] {_currentProfile});
 			
 			registry.Section = "Init.Settings";
