@@ -31,11 +31,17 @@ namespace Zentevo.Rosebud.Tests
 			Assert.Equal(typeof(string), parameters[1].Type);
 			Assert.Null(parameters[1].PossibleValues);
 			Assert.Equal("4711SET{7/ab", parser.GetCommand(Filled(parameters, "7", "ab")));
+
+			// An escaped backslash is kept, escaped text inside braces is not, and the password is
+			// plain text.
+			parser = new CommandParser("{pwd}A\\\\B{a\\b:num}", "1{2:\\");
+			Assert.Equal("1{2:\\A\\B7", parser.GetCommand(Filled(parser.Parse(), "7")));
 		}
 
 		[Theory]
 		[InlineData("{a:num}{b:num", "Unerwartetes Ende: 'b'")]
 		[InlineData("{a{b:num}", "Doppelt geöffneter Parameter")]
+		[InlineData("\\{{a{b:num}", "Doppelt geöffneter Parameter: {b:num}")]
 		[InlineData("a:b", "Parameter muss mit '{' beginnen")]
 		[InlineData("{a:num:1:2}", "Parameter muss mit '}' enden")]
 		[InlineData("{a:num.1.2}", "Ungültige Typ-Definition 'num.1.2' für 'a'")]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Zentevo.Rosebud.Client
 {
@@ -14,8 +15,7 @@ namespace Zentevo.Rosebud.Client
 		private readonly string _password;
 		
 		/// <summary>
-		/// Escape state carries across calls, so a trailing backslash affects the next pass over
-		/// the template.
+		/// Escape state of the current pass; each pass over the template starts unescaped.
 		/// </summary>
 		private bool _escaped;
 
@@ -49,16 +49,20 @@ namespace Zentevo.Rosebud.Client
 			
 			// "{pwd}" is replaced before parsing, so it never becomes a parameter.
 			string commandWithPassword = GetCommandWithPassword();
+			_escaped = false;
 			
 			foreach (char character in commandWithPassword)
 			{
 				if (Escaped(character))
+				{
+					index++;
 					continue;
+				}
 				
 				if (character == '{')
 				{
                     if (part != Part.Unspecified)
-				        throw new CommandException(string.Format("Doppelt geöffneter Parameter: {0}", GetRemainingCommandPart(index)));
+				        throw new CommandException(string.Format("Doppelt geöffneter Parameter: {0}", GetRemainingCommandPart(commandWithPassword, index)));
 					
 					part = Part.Name;
 				}
@@ -86,8 +90,7 @@ namespace Zentevo.Rosebud.Client
 				else if (part == Part.Values)
 					valuesBuilder.Append(character);
 
-    			// Counts only unescaped characters, so it drifts from the position in the raw
-    			// command once escapes occur.
+    			// Counts every character, escaped ones too, so it stays the position in the command.
     			index++;
 			}
 
@@ -138,6 +141,10 @@ namespace Zentevo.Rosebud.Client
 				return true;
 			}
 			catch (FormatException)
+			{
+				return false;
+			}
+			catch (OverflowException)
 			{
 				return false;
 			}
@@ -222,7 +229,8 @@ namespace Zentevo.Rosebud.Client
 
 		private string GetCommandWithPassword()
 		{
-			return _command.Replace("{pwd}", _password);
+			// Backslashes, braces and colons in the password are escaped, so they stay plain text.
+			return _command.Replace("{pwd}", Regex.Replace(_password ?? string.Empty, @"[\\{}:]", @"\$0"));
 		}
 		
 		private bool Escaped(char character)
@@ -241,9 +249,9 @@ namespace Zentevo.Rosebud.Client
 			return false;
 		}
 
-		private string GetRemainingCommandPart(int startIndex)
+		private static string GetRemainingCommandPart(string command, int startIndex)
 		{
-			return _command.Substring(startIndex, _command.Length - startIndex);
+			return command.Substring(startIndex, command.Length - startIndex);
 		}
 
 		/// <summary>
@@ -256,12 +264,15 @@ namespace Zentevo.Rosebud.Client
 			string commandWithPassword = GetCommandWithPassword();
 			bool insidePlaceHolder = false;
 			int parameterNumber = 0;
+			_escaped = false;
 
 			foreach (char character in commandWithPassword)
 			{
 				if (Escaped(character))
 				{
-					if (character != '\\')
+					// Escaped() leaves the flag set for the backslash itself and clears it for the
+					// character it escapes, which is copied unless it stands inside braces.
+					if (!_escaped && !insidePlaceHolder)
 						commandWithCSharpPlaceHolders.Append(character);
 				}
 				else if (character == '{')
