@@ -60,10 +60,15 @@ namespace Zentevo.Rosebud.Client
 
 		public void Back(Label label)
 		{
-			// Assumes the label shows exactly one star per entered digit.
+			// Assumes the label shows exactly one star per entered digit; after the last digit it
+			// shows the waiting text, which turns back into stars.
 			if (_password.Length == 0)
 				return;
 			
+			if (_finished)
+				label.Text = Stars;
+			
+			_finished = false;
 			_password = _password.Remove(_password.Length - 1, 1);
 			label.Text = label.Text.Remove(label.Text.Length - 1, 1);
 			
@@ -73,6 +78,10 @@ namespace Zentevo.Rosebud.Client
 
 		private void AddNumberPrivate(Form form, Control control, int number)
 		{
+			// Digits beyond the set length are ignored.
+			if (_password.Length == _length)
+				return;
+			
 			_finished = false;
 			
 			if (control.Text == Empty)

@@ -98,7 +98,7 @@ namespace Zentevo.Rosebud.Client
 			TextBox parameterTextBox = new TextBox();
 			parameterTextBox.Parent = parent;
 			parameterTextBox.Text = string.Empty;
-			parameterTextBox.Top = top + label.Height;
+			parameterTextBox.Top = top + label.Height + 2;
 			parameterTextBox.Width = parent.Width;
 
 			// Types other than int and string keep the default input mode.
