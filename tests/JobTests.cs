@@ -226,7 +226,7 @@ namespace Zentevo.Rosebud.Tests
 
 				Field<TextBox>(form, "DevicePasswordConfirmTextBox").Text = "123456";
 				Click(form, "DeviceNumberMenuItem_Click");
-				Click(form, "DevicePassowrdMenuItem_Click");
+				Click(form, "DevicePasswordMenuItem_Click");
 				Assert.Equal('\0', number.PasswordChar);
 				Assert.Equal('\0', password.PasswordChar);
 			}

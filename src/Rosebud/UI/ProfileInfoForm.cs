@@ -35,7 +35,7 @@ namespace Zentevo.Rosebud.UI
     private MainMenu MainMenu;
     private MenuItem MenuMenuItem;
     private MenuItem DeviceNumberMenuItem;
-    private MenuItem DevicePassowrdMenuItem;
+    private MenuItem DevicePasswordMenuItem;
     private MenuItem CloseMenuItem;
 
     public ProfileInfoForm(RosebudClient client)
@@ -47,7 +47,7 @@ namespace Zentevo.Rosebud.UI
       new ScrollableFormHelper(this, this.MainPanel, this.MainVerticalScrollBar);
     }
 
-    private void FormProfileInfo_Load(object sender, System.EventArgs e)
+    private void ProfileInfoForm_Load(object sender, System.EventArgs e)
     {
       this.ProfileNameTextBox.Text = _client.CurrentProfile;
       this.DeviceFileNameTextBox.Text = _client.GetFileName();
@@ -98,7 +98,7 @@ namespace Zentevo.Rosebud.UI
       this.CloseMenuItem = new System.Windows.Forms.MenuItem();
       this.MenuMenuItem = new System.Windows.Forms.MenuItem();
       this.DeviceNumberMenuItem = new System.Windows.Forms.MenuItem();
-      this.DevicePassowrdMenuItem = new System.Windows.Forms.MenuItem();
+      this.DevicePasswordMenuItem = new System.Windows.Forms.MenuItem();
       this.DevicePasswordConfirmTextBox = new System.Windows.Forms.TextBox();
       this.DevicePasswordConfirmLabel = new System.Windows.Forms.Label();
       this.DeviceFileNameLabel = new System.Windows.Forms.Label();
@@ -175,7 +175,7 @@ namespace Zentevo.Rosebud.UI
       // MenuMenuItem
       // 
       this.MenuMenuItem.MenuItems.Add(this.DeviceNumberMenuItem);
-      this.MenuMenuItem.MenuItems.Add(this.DevicePassowrdMenuItem);
+      this.MenuMenuItem.MenuItems.Add(this.DevicePasswordMenuItem);
       this.MenuMenuItem.Text = "Menü";
       this.MenuMenuItem.Popup += new System.EventHandler(this.MenuMenuItem_Popup);
       // 
@@ -184,10 +184,10 @@ namespace Zentevo.Rosebud.UI
       this.DeviceNumberMenuItem.Text = "Rufnummer";
       this.DeviceNumberMenuItem.Click += new System.EventHandler(this.DeviceNumberMenuItem_Click);
       // 
-      // DevicePassowrdMenuItem
+      // DevicePasswordMenuItem
       // 
-      this.DevicePassowrdMenuItem.Text = "Passwort";
-      this.DevicePassowrdMenuItem.Click += new System.EventHandler(this.DevicePassowrdMenuItem_Click);
+      this.DevicePasswordMenuItem.Text = "Passwort";
+      this.DevicePasswordMenuItem.Click += new System.EventHandler(this.DevicePasswordMenuItem_Click);
       // 
       // DevicePasswordConfirmTextBox
       // 
@@ -252,14 +252,14 @@ namespace Zentevo.Rosebud.UI
       this.MainVerticalScrollBar.Maximum = 91;
       this.MainVerticalScrollBar.Size = new System.Drawing.Size(6, 400);
       // 
-      // FormProfileInfo
+      // ProfileInfoForm
       // 
       this.ClientSize = new System.Drawing.Size(178, 400);
       this.Controls.Add(this.MainVerticalScrollBar);
       this.Controls.Add(this.MainPanel);
       this.Menu = this.MainMenu;
       this.Text = "Rosebud Profil";
-      this.Load += new System.EventHandler(this.FormProfileInfo_Load);
+      this.Load += new System.EventHandler(this.ProfileInfoForm_Load);
     }
 
     private void CloseMenuItem_Click(object sender, EventArgs e)
@@ -271,7 +271,7 @@ namespace Zentevo.Rosebud.UI
     {
       // A menu entry shows as checked while its field is unmasked.
       this.DeviceNumberMenuItem.Checked = this.DeviceNumberTextBox.PasswordChar != '*';
-      this.DevicePassowrdMenuItem.Checked = this.DevicePasswordTextBox.PasswordChar != '*';
+      this.DevicePasswordMenuItem.Checked = this.DevicePasswordTextBox.PasswordChar != '*';
     }
 
     private void DeviceNumberMenuItem_Click(object sender, EventArgs e)
@@ -285,7 +285,7 @@ namespace Zentevo.Rosebud.UI
         this.DeviceNumberTextBox.PasswordChar == '*' ? '\0' : '*');
     }
 
-    private void DevicePassowrdMenuItem_Click(object sender, EventArgs e)
+    private void DevicePasswordMenuItem_Click(object sender, EventArgs e)
     {
       if (!this.CheckPassword())
         return;
