@@ -105,7 +105,7 @@ namespace Zentevo.Rosebud.UI
 						InformationMenuItem;
 
 		private			System.Windows.Forms.MenuItem
-						Seperator1MenuItem;
+						Separator1MenuItem;
 
 		private			System.Windows.Forms.MenuItem
 						MapIntegrationsMenuItem;
@@ -231,18 +231,18 @@ namespace Zentevo.Rosebud.UI
 		/// Hilfsfunktion zum Ermitteln der Einzelwerte 
 		/// </summary>
 		private static string[]
-		SplitGpsValues(string gpsvalue)
+		SplitGpsValues(string gpsValue)
 		{
 			// Always returns three entries, and unused ones stay empty. The input must yield at
 			// most three non-empty tokens.
 			string[]	gpsValues = new string[3] { string.Empty, string.Empty, string.Empty };
 			// A comma also separates, so a decimal value splits into two tokens. For example,
 			// "48,2034" gives {"48", "2034", ""} and "48°12'30"" gives {"48", "12", "30"}.
-			string[]	splitedGpsValues = gpsvalue.Split(new char[] {' ', '°', '"', '\'', ','});
+			string[]	splitGpsValues = gpsValue.Split(new char[] {' ', '°', '"', '\'', ','});
 			int			i = 0;
 
 			// nur wirklich belegte Werte annehmen
-			foreach(string str in splitedGpsValues)
+			foreach(string str in splitGpsValues)
 			{
 				// Adjacent separators make Split return empty strings, which are skipped here so
 				// the indexes stay dense.
@@ -262,7 +262,7 @@ namespace Zentevo.Rosebud.UI
 			MapIntegrationsMenuItem = new System.Windows.Forms.MenuItem();
 			TomTomMenuItem = new System.Windows.Forms.MenuItem();
 			DradarioGetMapMenuItem = new System.Windows.Forms.MenuItem();
-			Seperator1MenuItem = new System.Windows.Forms.MenuItem();
+			Separator1MenuItem = new System.Windows.Forms.MenuItem();
 			A2BMenuItem = new System.Windows.Forms.MenuItem();
 			A2CMenuItem = new System.Windows.Forms.MenuItem();
 			B2AMenuItem = new System.Windows.Forms.MenuItem();
@@ -292,7 +292,7 @@ namespace Zentevo.Rosebud.UI
 			// 
 			this.MenuMenuItem.MenuItems.Add(this.InformationMenuItem);
 			this.MenuMenuItem.MenuItems.Add(this.MapIntegrationsMenuItem);
-			this.MenuMenuItem.MenuItems.Add(this.Seperator1MenuItem);
+			this.MenuMenuItem.MenuItems.Add(this.Separator1MenuItem);
 			this.MenuMenuItem.MenuItems.Add(this.A2BMenuItem);
 			this.MenuMenuItem.MenuItems.Add(this.A2CMenuItem);
 			this.MenuMenuItem.MenuItems.Add(this.B2AMenuItem);
@@ -324,9 +324,9 @@ namespace Zentevo.Rosebud.UI
 			DradarioGetMapMenuItem.Enabled = false;
 			DradarioGetMapMenuItem.Text = "dradario";
 			// 
-			// Seperator1MenuItem
+			// Separator1MenuItem
 			// 
-			Seperator1MenuItem.Text = "-";
+			Separator1MenuItem.Text = "-";
 			// 
 			// A2BMenuItem
 			// 
@@ -440,19 +440,19 @@ namespace Zentevo.Rosebud.UI
 				return;
 			}
 
-			// ist die gewünschte Kooridnate schon vollständig erfasst
+			// ist die gewünschte Koordinate schon vollständig erfasst
 			if(textBox.Text.IndexOf(GpsCoordinateTemplate.Placeholder) == -1)
 				return;
 
 			// A field with no placeholder left takes no more digits until F8 resets it. Otherwise
-			// the first placeholder gets the digit: 48 is the code of '0', so 7 becomes '7'.
+			// the first placeholder gets the digit, so 7 becomes '7'.
 			StringBuilder	stringBuilder = new StringBuilder(textBox.Text);
 			int				textLength = textBox.Text.Length;
 			for(int i = 0; i < textLength; i++)
 			{
 				if(stringBuilder[i] == GpsCoordinateTemplate.Placeholder)
 				{
-					stringBuilder[i] = (char) (48 + number);
+					stringBuilder[i] = (char) ('0' + number);
 					break;
 				}
 			}
