@@ -98,9 +98,7 @@ namespace Zentevo.Rosebud.Client
             if (part != Part.Unspecified)
 				throw new CommandException(string.Format("Unerwartetes Ende: '{0}'", nameBuilder));
 
-			CommandParameter[] parameterArray = (CommandParameter[])parameters.ToArray(typeof(CommandParameter));
-			
-			return parameterArray;
+			return (CommandParameter[])parameters.ToArray(typeof(CommandParameter));
 		}
 
 		/// <summary>
@@ -123,14 +121,14 @@ namespace Zentevo.Rosebud.Client
 				index++;
 			}
 
-			string theCommmand = command.ToString();
+			string theCommand = command.ToString();
 
 			// A slot left over after all values means the template has more placeholders than
 			// parameters were given.
-			if (theCommmand.IndexOf("{" + index + "}") != -1)
+			if (theCommand.IndexOf("{" + index + "}") != -1)
 				throw new CommandException(string.Format("Interner Fehler: Parameter {0}", index));
 
-			return theCommmand;
+			return theCommand;
 		}
 
 		private static bool IsNumber(string theValue)
