@@ -327,18 +327,18 @@ namespace Zentevo.Rosebud.Client
 		{
 			try
 			{
-				string rosebudFolder = SpecialFolder.GetPath(SpecialFolderType.Personal);
-				string rosebudFolder1 = Path.Combine(rosebudFolder, "Rosebud");
-
-				if (Directory.Exists(rosebudFolder1))
-				{
-					// Ok, exists!
-					return rosebudFolder1;
-				}
+				string personalFolder = SpecialFolder.GetPath(SpecialFolderType.Personal);
+				string rosebudFolder = Path.Combine(personalFolder, "Rosebud");
 
 				if (Directory.Exists(rosebudFolder))
 				{
+					// Ok, exists!
 					return rosebudFolder;
+				}
+
+				if (Directory.Exists(personalFolder))
+				{
+					return personalFolder;
 				}
 
 				// Falls back to the root folder when neither the Rosebud subfolder nor the
@@ -359,13 +359,13 @@ namespace Zentevo.Rosebud.Client
 
 		private static int GetSmsMode()
 		{
-			int defaultMode = -1;
+			int smsMode = -1;
 			Registry registry = new Registry("ZentevoSoft", "Rosebud");
 			registry.Mode = RegistryMode.LocalMachine;
 			registry.Section = "Init.Common";
 			// The mode is read from the machine key only, defaulting to 1 (send).
-			registry.Transfer("SMSMode", ref defaultMode, 1);
-			return defaultMode;
+			registry.Transfer("SMSMode", ref smsMode, 1);
+			return smsMode;
 		}
 
 		private void Init(RegistryMode mode, string profile)
@@ -449,35 +449,33 @@ namespace Zentevo.Rosebud.Client
 				if (!file.Exist) return "Log does not exist";
 
 				DateTime now = DateTime.Now;
-				DateTime lastMonth = now;
-				int lastMonthIndex = now.Month;
 				// Start of the previous month; January rolls back to December of the previous
 				// year, e.g. 15 Jan 2024 gives 1 Dec 2023.
-				lastMonth = lastMonth.Month > 1 ? new DateTime(lastMonth.Year, lastMonth.Month - 1, 1) : new DateTime(lastMonth.Year - 1, 12, 1);
+				DateTime lastMonth = now.Month > 1 ? new DateTime(now.Year, now.Month - 1, 1) : new DateTime(now.Year - 1, 12, 1);
 
-				string[] lines;
-				int m1 = 0;
-				int m2 = 0;
-				int d1 = 0;
+				string[] values;
+				int lastMonthCount = 0;
+				int currentMonthCount = 0;
+				int todayCount = 0;
 
-				while ((lines = file.Read()) != null)
+				while ((values = file.Read()) != null)
 				{
-					if (lines.Length != 5) return "Invalid Log!";
-					DateTime t = Convert.ToDateTime(lines[0]);
+					if (values.Length != 5) return "Invalid Log!";
+					DateTime time = Convert.ToDateTime(values[0]);
 					// Entries before the previous month are skipped; the file is read to the end
 					// without relying on sort order.
-					if (t < lastMonth) continue;
+					if (time < lastMonth) continue;
 
-					int smsMode = Convert.ToInt32(lines[2]);
+					int smsMode = Convert.ToInt32(values[2]);
 					if (smsMode == 0) continue;
 					// Anything in range outside the current month counts as last month; a
 					// future-dated entry would count there too.
-					if (t.Month != lastMonthIndex) m1++;
-					else m2++;
-					if (t.Date == now.Date) d1++;
+					if (time.Month != now.Month) lastMonthCount++;
+					else currentMonthCount++;
+					if (time.Date == now.Date) todayCount++;
 				}
 
-				return string.Format("\nLetztes Monat\n  SMS: {0}\n\nAktuelles Monat\n  SMS: {1}\n\nHeute\n  SMS: {2}", m1, m2, d1);
+				return string.Format("\nLetztes Monat\n  SMS: {0}\n\nAktuelles Monat\n  SMS: {1}\n\nHeute\n  SMS: {2}", lastMonthCount, currentMonthCount, todayCount);
 			}
 		}
 
