@@ -33,7 +33,7 @@ namespace Zentevo.Navigation.TomTom
 				FileStream fileStream = new FileStream(overlayFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 				// Only the first byte is checked, so a file passes when its first record type is
 				// known even if the rest is corrupt.
-				PoiRecordType type = (PoiRecordType)(byte)fileStream.ReadByte();
+				PoiRecordType type = (PoiRecordType)fileStream.ReadByte();
 				fileStream.Close();
 				return type == PoiRecordType.Deleted
 					|| type == PoiRecordType.Skipper
@@ -174,8 +174,7 @@ namespace Zentevo.Navigation.TomTom
 		{
 			FileStream fileStream = new FileStream(_overlayFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 			BinaryReader reader = new BinaryReader(fileStream);
-			Place poi;
-			poi = new Place();
+			Place poi = new Place();
 
 			try
 			{
