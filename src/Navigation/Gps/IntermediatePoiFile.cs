@@ -43,9 +43,7 @@ namespace Zentevo.Navigation.Gps
 			while ((line = _reader.ReadLine()) != null)
 			{
 				line = line.Trim();
-				// After Trim the newline comparisons can never match; the empty check alone
-				// catches blank lines.
-				if (line == string.Empty || line == "\n" || line == "\r\n")
+				if (line == string.Empty)
 				{
 					continue;
 				}
