@@ -26,10 +26,10 @@ namespace Zentevo.Navigation
     private int _dradarioGetMapMode;
     private string _dradarioGetMapExecutable;
 
-    public MapIntegrations(string manufacturer, string appname)
+    public MapIntegrations(string manufacturer, string applicationName)
     {
       _manufacturer = manufacturer;
-      _applicationName = appname;
+      _applicationName = applicationName;
 
       // Device settings are read first and user settings second, so a user value overrides the
       // device one.
