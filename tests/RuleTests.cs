@@ -112,8 +112,8 @@ namespace Zentevo.Rosebud.Tests
 			dms.LatitudeDegrees = "91"; dms.LatitudeMinutes = "00"; dms.LatitudeSeconds = "00";
 			dms.LongitudeDegrees = "016"; dms.LongitudeMinutes = "00"; dms.LongitudeSeconds = "00";
 			DecimalDegrees dd = new DecimalDegrees();
-			dd.LatitudeDegrees = "48"; dd.LatitudeDecimalMinutes = "1250";
-			dd.LongitudeDegrees = "016"; dd.LongitudeDecimalMinutes = "00000";
+			dd.LatitudeDegrees = "48"; dd.LatitudeDecimals = "1250";
+			dd.LongitudeDegrees = "016"; dd.LongitudeDecimals = "00000";
 
 			Assert.False(dms.IsValid());
 			Assert.False(GpsConverter.GetDecimalDegrees(dms).IsValid());

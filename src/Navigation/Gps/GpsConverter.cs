@@ -31,7 +31,7 @@ namespace Zentevo.Navigation.Gps
       result.LatitudeDegrees = decimalDegrees.LatitudeDegrees;
       // Parses the 5 digits as a fraction and turns it into minutes, rounded to hundredths, e.g.
       // 0.12345 × 60 = 7.407, shown as "07.41"; at most 59.99, so minutes never reach 60.
-      var number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LatitudeDecimalMinutes) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
+      var number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LatitudeDecimals) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
       var text = number.ToString("00.00");
       result.LatitudeMinutes = text.Substring(0, 2);
       // Skips the separator at index 2, which only works while minutes stay below 100, and they do
@@ -39,7 +39,7 @@ namespace Zentevo.Navigation.Gps
       result.LatitudeHMinutes = text.Substring(3, 2);
 
       result.LongitudeDegrees = decimalDegrees.LongitudeDegrees;
-      number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LongitudeDecimalMinutes) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
+      number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LongitudeDecimals) * 6000.0, MidpointRounding.AwayFromZero), 5999.0) / 100.0;
       text = number.ToString("00.00");
       result.LongitudeMinutes = text.Substring(0, 2);
       result.LongitudeHMinutes = text.Substring(3, 2);
@@ -57,12 +57,12 @@ namespace Zentevo.Navigation.Gps
       result.LatitudeDegrees = decimalDegrees.LatitudeDegrees;
       // Minutes rounded to whole seconds, at most 59' 59", e.g. 0.12345 × 60 = 7.407' gives 7' and
       // round(24.42) = 24".
-      var number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LatitudeDecimalMinutes) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
+      var number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LatitudeDecimals) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
       result.LatitudeMinutes = Convert.ToInt32(Math.Floor(number)).ToString("d2");
       result.LatitudeSeconds = Convert.ToInt32((number - Math.Floor(number)) * 60.0).ToString("d2");
 
       result.LongitudeDegrees = decimalDegrees.LongitudeDegrees;
-      number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LongitudeDecimalMinutes) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
+      number = Math.Min(Math.Round(ToDouble("0" + DecimalSeparator + decimalDegrees.LongitudeDecimals) * 3600.0, MidpointRounding.AwayFromZero), 3599.0) / 60.0;
       result.LongitudeMinutes = Convert.ToInt32(Math.Floor(number)).ToString("d2");
       result.LongitudeSeconds = Convert.ToInt32((number - Math.Floor(number)) * 60.0).ToString("d2");
 
@@ -119,12 +119,12 @@ namespace Zentevo.Navigation.Gps
       // Strips the leading "0." and pads with zeros, e.g. 7' 30" gives 0.125, then "125" and
       // "12500".
       var text = number.ToString().Replace("0" + DecimalSeparator, string.Empty) + "00000";
-      result.LatitudeDecimalMinutes = text.Substring(0, 5);
+      result.LatitudeDecimals = text.Substring(0, 5);
 
       result.LongitudeDegrees = degreesMinutesSeconds.LongitudeDegrees;
       number = (ToDouble(degreesMinutesSeconds.LongitudeSeconds)/60.0/60.0) + (ToDouble(degreesMinutesSeconds.LongitudeMinutes)/60.0);
       text = number.ToString().Replace("0" + DecimalSeparator, string.Empty) + "00000";
-      result.LongitudeDecimalMinutes = text.Substring(0, 5);
+      result.LongitudeDecimals = text.Substring(0, 5);
 
       return result;
     }
@@ -140,12 +140,12 @@ namespace Zentevo.Navigation.Gps
       // For example 7.50' gives 50/6000 + 7/60 = 0.125, so the fraction is "12500".
       var number = (ToDouble(degreesDecimalMinutes.LatitudeHMinutes)/60.0/100.0) + (ToDouble(degreesDecimalMinutes.LatitudeMinutes)/60.0);
       var text = number.ToString().Replace("0" + DecimalSeparator, string.Empty) + "00000";
-      result.LatitudeDecimalMinutes = text.Substring(0, 5);
+      result.LatitudeDecimals = text.Substring(0, 5);
 
       result.LongitudeDegrees = degreesDecimalMinutes.LongitudeDegrees;
       number = (ToDouble(degreesDecimalMinutes.LongitudeHMinutes)/60.0/100.0) + (ToDouble(degreesDecimalMinutes.LongitudeMinutes)/60.0);
       text = number.ToString().Replace("0" + DecimalSeparator, string.Empty) + "00000";
-      result.LongitudeDecimalMinutes = text.Substring(0, 5);
+      result.LongitudeDecimals = text.Substring(0, 5);
 
       return result;
     }

@@ -93,14 +93,14 @@ namespace Zentevo.Navigation.Gps
 		{
 			return string.Format(@"{0}, {1}°",
 				decimalDegrees.LatitudeDegrees,
-				decimalDegrees.LatitudeDecimalMinutes);
+				decimalDegrees.LatitudeDecimals);
 		}
 
 		public static string GetLongitudeValue(DecimalDegrees decimalDegrees)
 		{
 			return string.Format(@"{0}, {1}°",
 				decimalDegrees.LongitudeDegrees,
-				decimalDegrees.LongitudeDecimalMinutes);
+				decimalDegrees.LongitudeDecimals);
 		}
 	}
 }

@@ -9,18 +9,18 @@ namespace Zentevo.Navigation.Gps
     /// <summary>
     /// Holds the first 5 digits of the fraction of a degree, e.g. 12345 means 0.12345°.
     /// </summary>
-    public string LatitudeDecimalMinutes = "?????";
+    public string LatitudeDecimals = "?????";
     public string LongitudeDegrees = "???";
-    public string LongitudeDecimalMinutes = "?????";
+    public string LongitudeDecimals = "?????";
 
     public bool IsValid()
     {
       // Degrees are capped at 90 and 180 without checking the fraction, so 90 with a nonzero
       // fraction is still accepted.
       return IsGpsNumberOk(this.LatitudeDegrees, 2, 90) &&
-             IsGpsNumberOk(this.LatitudeDecimalMinutes, 5, 99999) &&
+             IsGpsNumberOk(this.LatitudeDecimals, 5, 99999) &&
              IsGpsNumberOk(this.LongitudeDegrees, 3, 180) &&
-             IsGpsNumberOk(this.LongitudeDecimalMinutes, 5, 99999);
+             IsGpsNumberOk(this.LongitudeDecimals, 5, 99999);
     }
   }
 

@@ -554,9 +554,9 @@ namespace Zentevo.Rosebud.UI
 				_decimalDegrees = new DecimalDegrees();
 
                 _decimalDegrees.LatitudeDegrees = latitude[0];
-                _decimalDegrees.LatitudeDecimalMinutes = latitude[1];
+                _decimalDegrees.LatitudeDecimals = latitude[1];
                 _decimalDegrees.LongitudeDegrees = longitude[0];
-                _decimalDegrees.LongitudeDecimalMinutes = longitude[1];
+                _decimalDegrees.LongitudeDecimals = longitude[1];
 
 				// Ergebnis in eine andere GPS-Notation übertragen
 				_degreesMinutesSeconds = GpsConverter.
@@ -795,8 +795,8 @@ namespace Zentevo.Rosebud.UI
 
 			if(_decimalDegrees.IsValid())
 				_mapIntegrations.OpenTomTomNavigator(
-					Convert.ToInt32(_decimalDegrees.LatitudeDegrees + _decimalDegrees.LatitudeDecimalMinutes),
-					Convert.ToInt32(_decimalDegrees.LongitudeDegrees + _decimalDegrees.LongitudeDecimalMinutes));
+					Convert.ToInt32(_decimalDegrees.LatitudeDegrees + _decimalDegrees.LatitudeDecimals),
+					Convert.ToInt32(_decimalDegrees.LongitudeDegrees + _decimalDegrees.LongitudeDecimals));
 		}
 
 		private void DradarioGetMapMenuItem_Click(object sender, EventArgs e)
